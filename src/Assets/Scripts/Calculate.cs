@@ -299,6 +299,22 @@ public class Calculate : MonoBehaviour
         GetSocre(record[19] - Score);
     }
 
+    //记录格式：0-18格 -1为空 n代表2^(n+1)，19为分数
+    public static int[] GetRecord()
+    {
+        int[] record = new int[20];
+        for (int i = 0; i < 19; i++)
+        {
+            record[i] = -1;
+            for (int val = hexagons[i].value; val > 1; val /= 2)
+            {
+                record[i]++;
+            }
+        }
+        record[19] = Score;
+        return record;
+    }
+
     public static bool IsGameOver()
     {
         for (int i = 0; i < 3; i++)

@@ -235,6 +235,41 @@ public partial class Manager : MonoBehaviour
         }
     }
 
+    //重新开始：清空图块、分数和回退记录
+    public void GameReset()
+    {
+        int[] record = new int[20];
+        for (int i = 0; i < Count; i++)
+        {
+            record[i] = -1;
+        }
+        Calculate.Withdraw(record);
+        MobileParent.Get.Withdraw(record);
+        WithdrawTag.Get.Reset();
+        Calculate.Create();
+        Record.record.GameSave();
+    }
+    //旋转棋盘到dir对应角度，数字保持正向
+    private void ViewRotate()
+    {
+        Euler = View.localEulerAngles.z;
+        if (isViewRotate)
+        {
+            float target = Record.record.dir == 0 ? 0 : 30;
+            Euler = Mathf.MoveTowards(Euler, target, rotateSpeed * Time.deltaTime);
+            View.localEulerAngles = new Vector3(0, 0, Euler);
+            for (int i = 0; i < Root.childCount; i++)
+            {
+                Mobile mobile = Root.GetChild(i).GetComponent<Mobile>();
+                if (mobile != null)
+                {
+                    mobile.number.transform.localEulerAngles = new Vector3(0, 0, -Euler);
+                }
+            }
+            isViewRotate = Euler != target;
+        }
+    }
+
     public Transform View;
     public bool isViewRotate;
     const float rotateSpeed = 85;//85

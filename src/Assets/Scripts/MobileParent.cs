@@ -42,4 +42,24 @@ public class MobileParent : MonoBehaviour
         Mobiles[index].number.transform.localEulerAngles = new Vector3(0, 0, -Manager.Get.View.localEulerAngles.z);
     }
     public Transform[] Bottoms = new Transform[19];
+    //按记录重建图块
+    public void Withdraw(int[] record)
+    {
+        if (record == null)
+        {
+            return;
+        }
+        for (int i = 0; i < Manager.Count; i++)
+        {
+            if (Mobiles[i] != null)
+            {
+                Destroy(Mobiles[i].gameObject);
+                Mobiles[i] = null;
+            }
+            if (record[i] > -1)
+            {
+                Create(i, record[i]);
+            }
+        }
+    }
 }

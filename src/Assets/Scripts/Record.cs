@@ -86,6 +86,24 @@ public class Record : MonoBehaviour
         PlayerPrefs.Save();
     }
 
+    //保存局面、分数和最高分
+    public void GameSave()
+    {
+        int[] temp = Calculate.GetRecord();
+        for (int i = 0; i < 19; i++)
+        {
+            PlayerPrefs.SetInt(saveNumberKeys[i], temp[i]);
+        }
+        PlayerPrefs.SetInt(score, temp[19]);
+        if (temp[19] > topNum)
+        {
+            topNum = temp[19];
+            PlayerPrefs.SetInt(topScore, topNum);
+            topText.text = topNum.ToString();
+        }
+        PlayerPrefs.Save();
+    }
+
     //读取到temp数组中
     public int[] Read()
     {
@@ -100,6 +118,7 @@ public class Record : MonoBehaviour
     private void ReadUI()
     {
         //从PlayerPrefs直接读取
+        topNum = PlayerPrefs.GetInt(topScore);
         topText.text = PlayerPrefs.GetInt(topScore).ToString();
         soundSlider.value = PlayerPrefs.GetFloat(sound);
         Manager.Get.source.volume = soundSlider.value;

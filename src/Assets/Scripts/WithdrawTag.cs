@@ -57,6 +57,11 @@ public class WithdrawTag : MonoBehaviour
             AddRecord();
         }
     }
+    //移动前保存当前局面
+    public void AddTempRecord()
+    {
+        tempRecord = Calculate.GetRecord();
+    }
     public int[] ReadRecord()
     {
         if (curindex > -1)
