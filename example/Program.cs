@@ -134,13 +134,13 @@ public static class Scene
     public static bool Run(string command)
     {
         var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        float dx = 0, dy = 0;
-        bool numbers = words.Length > 1 && float.TryParse(words[1], out dx) && (words.Length < 3 || float.TryParse(words[2], out dy));
-        bool menuButton = Array.IndexOf(new[] { "reset", "return", "vertical", "horizontal", "volume" }, words.Length > 0 ? words[0] : "") > -1;
         if (words.Length == 0 || words[0] == "quit")
         {
-            return words.Length == 0;
+            return words.Length == 0;//空行继续，quit结束
         }
+        float dx = 0, dy = 0;
+        bool numbers = words.Length > 1 && float.TryParse(words[1], out dx) && (words.Length < 3 || float.TryParse(words[2], out dy));
+        bool menuButton = Array.IndexOf(new[] { "reset", "return", "vertical", "horizontal", "volume" }, words[0]) > -1;
         if (menuButton && !InView("Canvas/Menu") || words[0] == "over" && !InView("Canvas/GameOverReset"))
         {
             Console.WriteLine("that button is not on the screen");
