@@ -171,7 +171,7 @@ public static class Scene
     //格子上的图块数字，空格为"."
     public static string Cell(int index)
     {
-        var cell = Manager.Root.Find(index.ToString());
+        var cell = MobileParent.Get.Bottoms[index];
         for (int i = 0; i < Manager.Root.childCount; i++)
         {
             var mobile = Manager.Root.GetChild(i).GetComponent<Mobile>();
@@ -194,7 +194,7 @@ public static class Scene
         }
         for (int i = 0; i < Manager.Count; i++)
         {
-            var position = Manager.Root.Find(i.ToString()).position - view.transform.position;
+            var position = MobileParent.Get.Bottoms[i].position - view.transform.position;
             string text = Cell(i);
             int row = 4 + (int)Math.Round(-position.y / (Size / 2)), at = 18 + (int)Math.Round(position.x / Column * 6) - text.Length / 2;
             rows[row].Remove(at, text.Length).Insert(at, text);
