@@ -175,7 +175,7 @@ public class Calculate : MonoBehaviour
         }
     }
 
-    public static void GetSocre(int score)
+    public static void AddScore(int score)
     {
         Score += score;
         UiManager.Get.Score.text = Score.ToString();
@@ -250,7 +250,7 @@ public class Calculate : MonoBehaviour
             {
                 MobileParent.Get.Mobiles[way[current].index].SetTarget(way[target].index, true);
                 way[target].value = 2 * way[current].value;
-                GetSocre(way[target].value);
+                AddScore(way[target].value);
                 way[current].value = 0;
                 target += offset;
                 current += offset;
@@ -296,7 +296,7 @@ public class Calculate : MonoBehaviour
             else
                 hexagons[i].value = 0;
         }
-        GetSocre(record[19] - Score);
+        AddScore(record[19] - Score);
     }
 
     //记录格式：0-18格 -1为空 n代表2^(n+1)，19为分数

@@ -72,7 +72,7 @@ public class WithdrawTag : MonoBehaviour
                 readtempdata[i] = Record[curindex][i];
             }
             //分数通过差值改回去
-            Calculate.GetSocre(Record[curindex][19] - Calculate.Score);
+            Calculate.AddScore(Record[curindex][19] - Calculate.Score);
             SetColor(false, curindex);
             //回想掉了记录
             curindex--;
