@@ -55,7 +55,7 @@ public class GameTests
         Play.Start(cells);
         Calculate.AllWay(dir, head);
         Assert.Equal(after, Play.Board());
-        Assert.Equal(moving, Manager.Reciprocal);
+        Assert.Equal(moving, Manager.MovingCount);
         Assert.Equal(moving > 0, Manager.AgreeCreate);
     }
 

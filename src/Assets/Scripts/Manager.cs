@@ -18,7 +18,7 @@ public partial class Manager : MonoBehaviour
     //输入范围
     private Vector2 up, down, left, right;
     //正处于移动中个数
-    public static int Reciprocal;
+    public static int MovingCount;
     public static bool isCreate;//能够创建新图块时
     //音频资源
     public AudioClip combineAudio, unCombineAudio;
@@ -204,7 +204,7 @@ public partial class Manager : MonoBehaviour
     //游戏回想
     public void Withdraw()
     {
-        if (Reciprocal == 0)
+        if (MovingCount == 0)
         {
             int[] record = WithdrawTag.Get.ReadRecord();
             Calculate.Withdraw(record);

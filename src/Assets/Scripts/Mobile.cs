@@ -50,8 +50,8 @@ public class Mobile : MonoBehaviour
             if (Vector3.Distance(transform.position, pos) < 0.01f)
             {
                 //移动阻滞清理
-                Manager.Reciprocal--;
-                if (Manager.Reciprocal == 0)
+                Manager.MovingCount--;
+                if (Manager.MovingCount == 0)
                 {
                     Manager.isCreate = true;
                 }
@@ -81,7 +81,7 @@ public class Mobile : MonoBehaviour
             isCombine = combine;
             Manager.isCombine |= combine;
 
-            Manager.Reciprocal++;
+            Manager.MovingCount++;
         }
     }
 
