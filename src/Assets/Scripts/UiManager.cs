@@ -9,9 +9,9 @@ public class UiManager : MonoBehaviour
     //移动速度
     private const float speed = 4000f;
     //起始和结束位置
-    private Vector2 mPoint;
-    private Vector2 mPoint1;
-    private Vector2 mPoint2 = Vector2.zero;
+    private Vector2 menuTarget;
+    private Vector2 menuClosePoint;
+    private Vector2 menuOpenPoint = Vector2.zero;
     public bool isOpenMenu;
     private bool isChangeMenu;
 
@@ -25,9 +25,9 @@ public class UiManager : MonoBehaviour
 
     //左侧游戏结束and重置键
     Transform overReset;
-    private Vector2 oPoint;
-    private Vector2 oPoint1;
-    private Vector2 oPoint2 = new Vector2(0, -1600);
+    private Vector2 overTarget;
+    private Vector2 overHidePoint;
+    private Vector2 overShowPoint = new Vector2(0, -1600);
     public bool isOverResetMove;
     private bool isOver;
 
@@ -39,11 +39,11 @@ public class UiManager : MonoBehaviour
         returnButtonText = GameObject.Find("Canvas/Menu/Return/Text").GetComponent<Text>();
 
         Menu = GameObject.Find("Canvas/Menu").transform;
-        mPoint1 = Menu.localPosition;
+        menuClosePoint = Menu.localPosition;
 
         Score = GameObject.Find("Canvas/ScoreParent/Score").GetComponent<Text>();
         overReset = GameObject.Find("Canvas/GameOverReset").transform;
-        oPoint1 = overReset.localPosition;
+        overHidePoint = overReset.localPosition;
     }
     private void FixedUpdate()
     {
@@ -54,10 +54,10 @@ public class UiManager : MonoBehaviour
     {
         if (isChangeMenu)
         {
-            Menu.localPosition = Vector2.MoveTowards(Menu.localPosition, mPoint, speed * Time.deltaTime);
-            if (Vector2.Distance(Menu.localPosition, mPoint) < 10)
+            Menu.localPosition = Vector2.MoveTowards(Menu.localPosition, menuTarget, speed * Time.deltaTime);
+            if (Vector2.Distance(Menu.localPosition, menuTarget) < 10)
             {
-                Menu.localPosition = mPoint;
+                Menu.localPosition = menuTarget;
                 isChangeMenu = false;
             }
         }
@@ -67,7 +67,7 @@ public class UiManager : MonoBehaviour
         if (isOpenMenu != flag)
         {
             isChangeMenu = true;
-            mPoint = isOpenMenu ? mPoint1 : mPoint2;
+            menuTarget = isOpenMenu ? menuClosePoint : menuOpenPoint;
             isOpenMenu = flag;
         }
     }
@@ -120,12 +120,12 @@ public class UiManager : MonoBehaviour
     {
         if (isOverResetMove)
         {
-            oPoint = isOver ? oPoint2 : oPoint1;
-            overReset.localPosition = Vector2.MoveTowards(overReset.localPosition, oPoint,
+            overTarget = isOver ? overShowPoint : overHidePoint;
+            overReset.localPosition = Vector2.MoveTowards(overReset.localPosition, overTarget,
                 speed * Time.deltaTime);
-            if (Vector2.Distance(overReset.localPosition, oPoint) < 10)
+            if (Vector2.Distance(overReset.localPosition, overTarget) < 10)
             {
-                overReset.localPosition = oPoint;
+                overReset.localPosition = overTarget;
                 isOverResetMove = false;
             }
         }
