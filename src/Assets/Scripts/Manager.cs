@@ -142,8 +142,7 @@ public partial class Manager : MonoBehaviour
     //计算向量
     private Calculate.Direction CalAngle(Vector2 down, Vector2 up, out bool flag)
     {
-        float x = up.x - down.x;
-        float angle = Mathf.Atan2(up.y - down.y, x) / Mathf.PI * 180;
+        float angle = Mathf.Atan2(up.y - down.y, up.x - down.x) / Mathf.PI * 180;
         angle -= Euler;
         if (angle < -180)
         {
