@@ -10,7 +10,7 @@ public class CamereSetting : MonoBehaviour {
     // Use this for initialization
     void Awake () {
         //检查当前宽高比例是否大于设计比例
-        var screenScale = (float)Screen.width / (float)Screen.height;
+        var screenScale = (float)Screen.width / Screen.height;
         if (screenScale < designScale)
         {
             //计算当前的orthographicSize
