@@ -119,7 +119,7 @@ public class Record : MonoBehaviour
     {
         //从PlayerPrefs直接读取
         topNum = PlayerPrefs.GetInt(topScore);
-        topText.text = PlayerPrefs.GetInt(topScore).ToString();
+        topText.text = topNum.ToString();
         soundSlider.value = PlayerPrefs.GetFloat(sound);
         Manager.Get.source.volume = soundSlider.value;
         dir = PlayerPrefs.GetInt(direction);
