@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Calculate : MonoBehaviour
 {
-    public static Hexagon[] hexagons = new Hexagon[19];
+    public static Hexagon[] hexagons = new Hexagon[Manager.Count];
     //更新时只需要操作grid
     public static Hexagon[][][] Hexagons = new Hexagon[3][][];
 
@@ -17,7 +17,7 @@ public class Calculate : MonoBehaviour
     private void Awake()
     {
         //初始化图块
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             hexagons[i] = new Hexagon(i);
         }
@@ -119,7 +119,7 @@ public class Calculate : MonoBehaviour
         int empty = 0;//计数本次以前有多少空格
         int[] indexs;
         //从左至右 从上至下
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             if (hexagons[i].value == 0)
             {
@@ -146,7 +146,7 @@ public class Calculate : MonoBehaviour
         {
             indexs[1] = -1;
         }
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             if (hexagons[i].value == 0)
             {
@@ -283,7 +283,7 @@ public class Calculate : MonoBehaviour
         {
             return;
         }
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             if (record[i] > -1)
             {
@@ -303,7 +303,7 @@ public class Calculate : MonoBehaviour
     public static int[] GetRecord()
     {
         int[] record = new int[20];
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             record[i] = -1;
             for (int val = hexagons[i].value; val > 1; val /= 2)

@@ -41,7 +41,7 @@ public class MobileParent : MonoBehaviour
         Mobiles[index].Ini(index, level);
         Mobiles[index].number.transform.localEulerAngles = new Vector3(0, 0, -Manager.Get.View.localEulerAngles.z);
     }
-    public Transform[] Bottoms = new Transform[19];
+    public Transform[] Bottoms = new Transform[Manager.Count];
     //按记录重建图块
     public void Withdraw(int[] record)
     {

@@ -5,7 +5,7 @@ public class Record : MonoBehaviour
 {
     public static Record record;
 
-    public string[] saveNumberKeys = new string[19];
+    public string[] saveNumberKeys = new string[Manager.Count];
     const string score = "Score";
     const string topScore = "Top";
     Text topText;
@@ -21,7 +21,7 @@ public class Record : MonoBehaviour
     private void Awake()
     {
         record = this;
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             saveNumberKeys[i] = string.Format("{0}", i);
         }
@@ -59,7 +59,7 @@ public class Record : MonoBehaviour
     public bool IsExist()
     {
         int count = 0;//必须三个以上才读取
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             if (PlayerPrefs.HasKey(saveNumberKeys[i]))
             {
@@ -90,7 +90,7 @@ public class Record : MonoBehaviour
     public void GameSave()
     {
         int[] temp = Calculate.GetRecord();
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             PlayerPrefs.SetInt(saveNumberKeys[i], temp[i]);
         }
@@ -108,7 +108,7 @@ public class Record : MonoBehaviour
     public int[] Read()
     {
         int[] temp = new int[20];
-        for (int i = 0; i < 19; i++)
+        for (int i = 0; i < Manager.Count; i++)
         {
             temp[i] = PlayerPrefs.GetInt(saveNumberKeys[i]);
         }
