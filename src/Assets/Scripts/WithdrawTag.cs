@@ -4,9 +4,9 @@ using UnityEngine.UI;
 public class WithdrawTag : MonoBehaviour
 {
     public static WithdrawTag Get;
-    public GameObject[] Tags = new GameObject[3];
+    public GameObject[] Tags = new GameObject[WithdrawCount];
     public const int WithdrawCount = 3;
-    public int[][] Record = new int[3][];
+    public int[][] Record = new int[WithdrawCount][];
 
     public int[] tempRecord;
 
@@ -15,7 +15,7 @@ public class WithdrawTag : MonoBehaviour
     {
         Get = this;
         tempRecord = new int[20];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < WithdrawCount; i++)
         {
             Tags[i] = transform.GetChild(i).gameObject;
             Record[i] = new int[20];
@@ -38,7 +38,7 @@ public class WithdrawTag : MonoBehaviour
         {
             curindex++;
             //说明还有空间
-            for (int i = 0; i < 19; i++)
+            for (int i = 0; i < Manager.Count; i++)
             {
                 Record[curindex][i] = tempRecord[i];
             }
